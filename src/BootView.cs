@@ -213,7 +213,7 @@ namespace oneganizer
                     {
                         g.DrawImage(child.SelectImage.Image, new Point(nChildOffsetX, nChildOffsetY));
                     }
-                    if (child.Text != null)
+                    if (child.Text != null && viewEntry.Font != null)
                     {
                         int nLineCount = 0;
                         foreach (string sLine in child.Text)

@@ -1,0 +1,236 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using Xunit;
+
+namespace oneganizer.Tests
+{
+    public class MainFormTests : IDisposable
+    {
+        private readonly string sRoot = Path.Combine(Path.GetTempPath(), "oneganizer-" + Guid.NewGuid().ToString("N"));
+        private readonly MainForm form = new MainForm();
+        private readonly BootView bootView;
+
+        public MainFormTests()
+        {
+            bootView = (BootView)Field(form, "bootView");
+            // Root menu: three entries, the last of which is a collection of two.
+            MakeEntry("a", "Alpha\r\nsecond", true);
+            MakeEntry("b", null, false);
+            MakeEntry("c", null, true);
+            MakeEntry(Path.Combine("c", "d"), "Delta", false);
+            MakeEntry(Path.Combine("c", "e"), null, false);
+            SavePng(new Bitmap(640, 480), Path.Combine(sRoot, "background.png"));
+            SavePng(new Bitmap(160, 160), Path.Combine(sRoot, "marker.png"));
+        }
+
+        public void Dispose()
+        {
+            form.Dispose();
+            Directory.Delete(sRoot, true);
+        }
+
+        private void MakeEntry(string sName, string sText, bool bImage)
+        {
+            string sPath = Path.Combine(sRoot, sName);
+            Directory.CreateDirectory(sPath);
+            if (sText != null)
+            {
+                File.WriteAllText(Path.Combine(sPath, "select.txt"), sText);
+            }
+            if (bImage)
+            {
+                SavePng(new Bitmap(160, 160), Path.Combine(sPath, "select.png"));
+            }
+        }
+
+        internal static void SavePng(Bitmap bitmap, string sPath)
+        {
+            bitmap.Save(sPath, ImageFormat.Png);
+            bitmap.Dispose();
+        }
+
+        internal static object Field(object obj, string sName)
+        {
+            return obj.GetType().GetField(sName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(obj);
+        }
+
+        internal static void Call(Control control, string sMethod, EventArgs e)
+        {
+            control.GetType().GetMethod(sMethod, BindingFlags.NonPublic | BindingFlags.Instance, null, new Type[] { e.GetType() }, null).Invoke(control, new object[] { e });
+        }
+
+        private void Press(params Keys[] aKeys)
+        {
+            foreach (Keys key in aKeys)
+            {
+                Call(bootView, "OnKeyDown", new KeyEventArgs(key));
+            }
+        }
+
+        private void Type(string sText)
+        {
+            foreach (char ch in sText)
+            {
+                Call(bootView, "OnKeyPress", new KeyPressEventArgs(ch));
+            }
+        }
+
+        /// <summary>
+        /// The glyph row byte that MakeFontImage writes for row j of character i.
+        /// </summary>
+        internal static byte GlyphRow(int i, int j)
+        {
+            return (byte)(i * 8 + j + 1);
+        }
+
+        internal static string MakeFontImage(string sPath, int nWidth)
+        {
+            Bitmap bitmap = new Bitmap(nWidth, 32, PixelFormat.Format1bppIndexed);
+            BitmapData data = bitmap.LockBits(new Rectangle(0, 0, nWidth, 32), ImageLockMode.WriteOnly, PixelFormat.Format1bppIndexed);
+            for (int i = 0; i < nWidth / 8 * 4; i++)
+            {
+                for (int j = 0; j < 8; j++)
+                {
+                    Marshal.WriteByte(data.Scan0, (i / 32 * 8 + j) * data.Stride + i % 32, GlyphRow(i, j));
+                }
+            }
+            bitmap.UnlockBits(data);
+            SavePng(bitmap, sPath);
+            return sPath;
+        }
+
+        /// <summary>
+        /// Reads back the 8 source rows of a glyph, which NewBootFont draws doubled to 8x16.
+        /// </summary>
+        internal static byte[] GlyphRows(Image glyph)
+        {
+            Bitmap bitmap = (Bitmap)glyph;
+            BitmapData data = bitmap.LockBits(new Rectangle(0, 0, 8, 16), ImageLockMode.ReadOnly, PixelFormat.Format1bppIndexed);
+            byte[] aRows = new byte[8];
+            for (int j = 0; j < 8; j++)
+            {
+                aRows[j] = Marshal.ReadByte(data.Scan0, j * 2 * data.Stride);
+                Assert.Equal(aRows[j], Marshal.ReadByte(data.Scan0, (j * 2 + 1) * data.Stride));
+            }
+            bitmap.UnlockBits(data);
+            return aRows;
+        }
+
+        [Fact]
+        public void StartLeavesTheMenuHiddenUntilAFolderIsOpenAndRoomForAllOfIt()
+        {
+            form.Show();
+            Assert.Equal("oneganizer", form.Text);
+            Assert.False(bootView.Visible);
+
+            form.OpenFolder(sRoot);
+
+            Assert.True(bootView.Visible);
+            Assert.Equal(new Size(640, 480), bootView.ClientSize);
+        }
+
+        [Fact]
+        public void OpenFolderBuildsTheEntryTree()
+        {
+            form.LoadFont(MakeFontImage(Path.Combine(sRoot, "font.png"), 256));
+            NewBootFont font = (NewBootFont)Field(form, "font");
+            form.OpenFolder(sRoot);
+
+            BootView.BootViewEntry root = bootView.RootEntry;
+            Assert.Same(root, bootView.ViewEntry);
+            Assert.Equal(BootView.BootViewEntry.BootViewEntryType.Collection, root.Type);
+            Assert.Null(root.Parent);
+            Assert.Equal(sRoot + Path.DirectorySeparatorChar, root.Path);
+            Assert.NotNull(root.BackgroundImage);
+            Assert.NotNull(root.MarkerImage);
+            Assert.Same(font, root.Font);
+            Assert.Equal(3, root.Entries.Count);
+
+            BootView.BootViewEntry a = root.Entries[0];
+            Assert.Equal(BootView.BootViewEntry.BootViewEntryType.Entry, a.Type);
+            Assert.Same(root, a.Parent);
+            Assert.Equal(Path.Combine(sRoot, "a") + Path.DirectorySeparatorChar, a.Path);
+            Assert.Equal("Alpha              ", a.Text[0]);
+            Assert.Equal("second             ", a.Text[1]);
+            Assert.Equal(160, a.SelectImage.Width);
+            Assert.Null(root.Entries[1].Text);
+            Assert.Null(root.Entries[1].SelectImage);
+
+            BootView.BootViewEntry c = root.Entries[2];
+            Assert.Equal(BootView.BootViewEntry.BootViewEntryType.Collection, c.Type);
+            Assert.Null(c.BackgroundImage);
+            Assert.Same(font, c.Font);
+            Assert.Equal(new string[] { "d", "e" }, c.Entries.ConvertAll(e => Path.GetFileName(e.Path.TrimEnd(Path.DirectorySeparatorChar))).ToArray());
+            Assert.Same(c, c.Entries[0].Parent);
+            Assert.Equal("Delta              ", c.Entries[0].Text[0]);
+        }
+
+        [Fact]
+        public void KeysAndClicksMoveTheMarkerAndEnterAndLeaveCollections()
+        {
+            form.OpenFolder(sRoot);
+
+            Press(Keys.Right, Keys.Right, Keys.Down, Keys.Left);
+            Assert.Equal("b", Path.GetFileName(bootView.SelectedEntry.Path.TrimEnd(Path.DirectorySeparatorChar)));
+            Press(Keys.Enter);
+            Assert.Same(bootView.RootEntry, bootView.ViewEntry);
+
+            Call(bootView, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 330, 10, 0));
+            Assert.Same(bootView.RootEntry.Entries[2], bootView.SelectedEntry);
+            Press(Keys.Enter);
+            Assert.Same(bootView.RootEntry.Entries[2], bootView.ViewEntry);
+            Press(Keys.Right);
+            Assert.Same(bootView.ViewEntry.Entries[1], bootView.SelectedEntry);
+
+            Press(Keys.Escape);
+            Assert.Same(bootView.RootEntry, bootView.ViewEntry);
+            Assert.Same(bootView.RootEntry.Entries[0], bootView.SelectedEntry);
+        }
+
+        [Fact]
+        public void EditingACaptionWritesSelectTxtOrIsUndoneByEscape()
+        {
+            form.OpenFolder(sRoot);
+            string sSelect = Path.Combine(sRoot, "a", "select.txt");
+
+            Press(Keys.F2);
+            Type("Xy");
+            Press(Keys.Delete, Keys.Left, Keys.Back, Keys.Down, Keys.Down);
+            Type("z");
+            Press(Keys.Escape);
+            Assert.Equal("Alpha              ", bootView.SelectedEntry.Text[0]);
+            Assert.Equal("Alpha\r\nsecond", File.ReadAllText(sSelect));
+
+            Press(Keys.F2);
+            Type("Xy");
+            Press(Keys.Delete, Keys.Left, Keys.Back, Keys.Down, Keys.Down);
+            Type("z");
+            Press(Keys.Enter);
+            Assert.Equal("ylpha\r\nsecond\r\nz\r\n", File.ReadAllText(sSelect));
+        }
+
+        [Fact]
+        public void AFontImageDrawsTheMenuAndOneOfAnotherSizeIsRefused()
+        {
+            form.OpenFolder(sRoot);
+            form.LoadFont(MakeFontImage(Path.Combine(sRoot, "font.png"), 256));
+
+            NewBootFont font = bootView.RootEntry.Entries[2].Font;
+            Assert.Same(font, bootView.RootEntry.Font);
+            for (int j = 0; j < 8; j++)
+            {
+                Assert.Equal(GlyphRow('A', j), GlyphRows(font['A'])[j]);
+            }
+
+            using (FileStream fs = File.OpenRead(MakeFontImage(Path.Combine(sRoot, "small.png"), 128)))
+            {
+                Assert.Throws<Exception>(() => new NewBootFont(fs));
+            }
+        }
+    }
+}
