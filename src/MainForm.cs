@@ -77,8 +77,23 @@ namespace oneganizer
                 LoadFont(sBootBin);
             }
 
+            openBootBinDialog.InitialDirectory = sPath;
+            monochromeView.Visible = false;
             bootView.Visible = true;
             bootView.Focus();
+        }
+
+        /// <summary>
+        /// Shows the file's bytes as a 1-bit picture in place of the menu.
+        /// </summary>
+        public void ViewBinaryFile(string sPath)
+        {
+            byte[] aData = File.ReadAllBytes(sPath);
+            monochromeView.SetData(aData, 0, aData.Length);
+
+            bootView.Visible = false;
+            monochromeView.Visible = true;
+            monochromeView.Focus();
         }
 
         /// <summary>
@@ -125,6 +140,30 @@ namespace oneganizer
             if (openFontDialog.ShowDialog() == DialogResult.OK)
             {
                 LoadFont(openFontDialog.FileName);
+            }
+        }
+
+        private void exportFontToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            if (font != null && exportFontDialog.ShowDialog() == DialogResult.OK)
+            {
+                font.Save(exportFontDialog.FileName);
+            }
+        }
+
+        private void writeFontToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            if (font != null && openBootBinDialog.ShowDialog() == DialogResult.OK)
+            {
+                font.SaveToBootBin(openBootBinDialog.FileName);
+            }
+        }
+
+        private void viewBinaryFileToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            if (openBinaryFileDialog.ShowDialog() == DialogResult.OK)
+            {
+                ViewBinaryFile(openBinaryFileDialog.FileName);
             }
         }
     }

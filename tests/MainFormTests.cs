@@ -232,5 +232,60 @@ namespace oneganizer.Tests
                 Assert.Throws<Exception>(() => new NewBootFont(fs));
             }
         }
+
+        [Fact]
+        public void AnExportedFontLoadsBackIntoTheSameGlyphs()
+        {
+            form.LoadFont(MakeFontImage(Path.Combine(sRoot, "font.png"), 256));
+            NewBootFont font = (NewBootFont)Field(form, "font");
+            string sExport = Path.Combine(sRoot, "export.png");
+
+            font.Save(sExport);
+
+            NewBootFont exported;
+            using (FileStream fs = File.OpenRead(sExport))
+            {
+                exported = new NewBootFont(fs);
+            }
+            for (char ch = (char)0; ch < 128; ch++)
+            {
+                Assert.Equal(GlyphRows(font[ch]), GlyphRows(exported[ch]));
+            }
+        }
+
+        [Fact]
+        public void WritingTheFontLeavesAFileThatIsNoKnownBootBinAsItWas()
+        {
+            form.LoadFont(MakeFontImage(Path.Combine(sRoot, "font.png"), 256));
+            string sBootBin = Path.Combine(sRoot, "boot.bin");
+            byte[] aData = new byte[0x672 + 1024];
+            new Random(1).NextBytes(aData);
+            File.WriteAllBytes(sBootBin, aData);
+
+            ((NewBootFont)Field(form, "font")).SaveToBootBin(sBootBin);
+
+            Assert.Equal(aData, File.ReadAllBytes(sBootBin));
+        }
+
+        [Fact]
+        public void TheDataViewLaysTheBytesOutAtTheNewWidthAndOffset()
+        {
+            string sFile = Path.Combine(sRoot, "data.bin");
+            File.WriteAllBytes(sFile, new byte[] { 1, 2, 3, 4, 5 });
+            form.ViewBinaryFile(sFile);
+            MonochromeView view = (MonochromeView)Field(form, "monochromeView");
+
+            Call(view, "OnKeyPress", new KeyPressEventArgs('+'));
+            Call(view, "OnKeyDown", new KeyEventArgs(Keys.Right));
+
+            Bitmap image = (Bitmap)Field(view, "displayImage");
+            Assert.Equal(new Size(16, 3), image.Size);
+            BitmapData data = image.LockBits(new Rectangle(0, 0, 16, 3), ImageLockMode.ReadOnly, PixelFormat.Format1bppIndexed);
+            for (int i = 0; i < 5; i++)
+            {
+                Assert.Equal(i + 1, Marshal.ReadByte(data.Scan0, (i + 1) / 2 * data.Stride + (i + 1) % 2));
+            }
+            image.UnlockBits(data);
+        }
     }
 }
