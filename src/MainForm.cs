@@ -127,12 +127,24 @@ namespace oneganizer
             }
         }
 
+        /// <summary>
+        /// Under Mono the focus does not go back to the view when a dialog closes.
+        /// </summary>
+        private void FocusView()
+        {
+            if (ActiveControl != null)
+            {
+                ActiveControl.Focus();
+            }
+        }
+
         private void openFolderToolStripMenuItem_Click(object sender, EventArgs e)
         {
             if (folderBrowserDialog.ShowDialog() == DialogResult.OK)
             {
                 OpenFolder(folderBrowserDialog.SelectedPath);
             }
+            FocusView();
         }
 
         private void loadFontToolStripMenuItem_Click(object sender, EventArgs e)
@@ -141,6 +153,7 @@ namespace oneganizer
             {
                 LoadFont(openFontDialog.FileName);
             }
+            FocusView();
         }
 
         private void exportFontToolStripMenuItem_Click(object sender, EventArgs e)
@@ -149,6 +162,7 @@ namespace oneganizer
             {
                 font.Save(exportFontDialog.FileName);
             }
+            FocusView();
         }
 
         private void writeFontToolStripMenuItem_Click(object sender, EventArgs e)
@@ -157,6 +171,7 @@ namespace oneganizer
             {
                 font.SaveToBootBin(openBootBinDialog.FileName);
             }
+            FocusView();
         }
 
         private void viewBinaryFileToolStripMenuItem_Click(object sender, EventArgs e)
@@ -165,6 +180,7 @@ namespace oneganizer
             {
                 ViewBinaryFile(openBinaryFileDialog.FileName);
             }
+            FocusView();
         }
     }
 }
