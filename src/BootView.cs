@@ -190,14 +190,17 @@ namespace oneganizer
 
             try
             {
-                // The offset is computed before the null check below, so a missing background
-                // throws here; the catch at the end of this method then suppresses the whole
-                // paint.
-                int nOffsetX = (Width - viewEntry.BackgroundImage.Width) / 2;
-                int nOffsetY = (Height - viewEntry.BackgroundImage.Height) / 2;
+                // The control is opaque, so what a smaller or missing background leaves uncovered
+                // is cleared first; without a background the tiles sit where they would on a
+                // 640x480 one.
+                g.Clear(Color.Black);
+                int nOffsetX = GetViewOffsetX();
+                int nOffsetY = GetViewOffsetY();
 
                 if (viewEntry.BackgroundImage != null)
                 {
+                    nOffsetX = (Width - viewEntry.BackgroundImage.Width) / 2;
+                    nOffsetY = (Height - viewEntry.BackgroundImage.Height) / 2;
                     g.DrawImage(viewEntry.BackgroundImage.Image, new Point(nOffsetX, nOffsetY));
                 }
 
@@ -239,9 +242,9 @@ namespace oneganizer
                             }
                         }
                     }
-                    // The cursor block is drawn inside every child cell, not only the selected
-                    // one, at the same column and row.
-                    if (mode == EditMode.EditText && showCursor)
+                    // The cursor block is drawn only inside the selected cell, the one being
+                    // edited.
+                    if (mode == EditMode.EditText && showCursor && nCounter == selectedEntryIndex)
                     {
                         int nCursorX = 4 + nChildOffsetX + editCursorX * 8;
                         int nCursorY = 8 + nChildOffsetY + editCursorY * 16;

@@ -32,6 +32,8 @@ namespace oneganizer
             base.OnPaint(pe);
             Graphics g = pe.Graphics;
 
+            // The control is opaque, so the earlier picture and offset are cleared first.
+            g.Clear(Color.Black);
             g.DrawImage(displayImage, new Point(0, -nLineOffset));
 
             // The hex label is the byte offset of the top visible row in the data; for example a

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.Windows.Forms;
@@ -186,6 +187,13 @@ namespace oneganizer
             // index 1 is opaque black.
             palette.Entries[0] = Color.FromArgb(0, 0, 0, 0);
             palette.Entries[1] = Color.FromArgb(255, 0x00, 0x00, 0x00);
+            // Mono's GDI+ honours the alpha only when the palette's flags say it has one (1); Mono
+            // keeps them in the private field _flags, which Windows does not have.
+            FieldInfo flags = typeof(ColorPalette).GetField("_flags", BindingFlags.NonPublic | BindingFlags.Instance);
+            if (flags != null)
+            {
+                flags.SetValue(palette, 1);
+            }
 
             return palette;
         }

@@ -17,14 +17,15 @@ namespace oneganizer.Tests
 
         public MainFormTests()
         {
+            form.Show();
             bootView = (BootView)Field(form, "bootView");
             // Root menu: three entries, the last of which is a collection of two.
             MakeEntry("a", "Alpha\r\nsecond", true);
             MakeEntry("b", null, false);
             MakeEntry("c", null, true);
-            MakeEntry(Path.Combine("c", "d"), "Delta", false);
+            MakeEntry(Path.Combine("c", "d"), "Delta", true);
             MakeEntry(Path.Combine("c", "e"), null, false);
-            SavePng(new Bitmap(640, 480), Path.Combine(sRoot, "background.png"));
+            SavePng(Filled(640, 480, Color.White), Path.Combine(sRoot, "background.png"));
             SavePng(new Bitmap(160, 160), Path.Combine(sRoot, "marker.png"));
         }
 
@@ -44,8 +45,31 @@ namespace oneganizer.Tests
             }
             if (bImage)
             {
-                SavePng(new Bitmap(160, 160), Path.Combine(sPath, "select.png"));
+                SavePng(Filled(160, 160, Color.Red), Path.Combine(sPath, "select.png"));
             }
+        }
+
+        internal static Bitmap Filled(int nWidth, int nHeight, Color color)
+        {
+            Bitmap bitmap = new Bitmap(nWidth, nHeight);
+            using (Graphics g = Graphics.FromImage(bitmap))
+            {
+                g.Clear(color);
+            }
+            return bitmap;
+        }
+
+        /// <summary>
+        /// Paints the control through its own OnPaint onto a white bitmap.
+        /// </summary>
+        internal static Bitmap Paint(Control control)
+        {
+            Bitmap bitmap = Filled(control.Width, control.Height, Color.White);
+            using (Graphics g = Graphics.FromImage(bitmap))
+            {
+                Call(control, "OnPaint", new PaintEventArgs(g, control.ClientRectangle));
+            }
+            return bitmap;
         }
 
         internal static void SavePng(Bitmap bitmap, string sPath)
@@ -124,7 +148,6 @@ namespace oneganizer.Tests
         [Fact]
         public void StartLeavesTheMenuHiddenUntilAFolderIsOpenAndRoomForAllOfIt()
         {
-            form.Show();
             Assert.Equal("oneganizer", form.Text);
             Assert.False(bootView.Visible);
 
@@ -286,6 +309,53 @@ namespace oneganizer.Tests
                 Assert.Equal(i + 1, Marshal.ReadByte(data.Scan0, (i + 1) / 2 * data.Stride + (i + 1) % 2));
             }
             image.UnlockBits(data);
+
+            Assert.Equal(Color.Black.ToArgb(), Paint(view).GetPixel(100, 100).ToArgb());
+        }
+
+        [Fact]
+        public void AGlyphLeavesWhatIsUnderItWhereItHasNoInk()
+        {
+            form.LoadFont(MakeFontImage(Path.Combine(sRoot, "font.png"), 256));
+            Bitmap bitmap = Filled(8, 16, Color.White);
+            using (Graphics g = Graphics.FromImage(bitmap))
+            {
+                g.DrawImage(((NewBootFont)Field(form, "font"))['A'], new Point(0, 0));
+            }
+
+            for (int j = 0; j < 16; j++)
+            {
+                for (int i = 0; i < 8; i++)
+                {
+                    bool bInk = (GlyphRow('A', j / 2) & (0x80 >> i)) != 0;
+                    Assert.Equal((bInk ? Color.Black : Color.White).ToArgb(), bitmap.GetPixel(i, j).ToArgb());
+                }
+            }
+        }
+
+        [Fact]
+        public void OnlyTheEditedTileShowsTheCursor()
+        {
+            form.OpenFolder(sRoot);
+            Press(Keys.F2, Keys.Down, Keys.Down);
+
+            Bitmap bitmap = Paint(bootView);
+
+            Assert.Equal(Color.Black.ToArgb(), bitmap.GetPixel(6, 44).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(166, 44).ToArgb());
+            Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(326, 44).ToArgb());
+        }
+
+        [Fact]
+        public void ACollectionWithoutBackgroundStillShowsItsTiles()
+        {
+            form.OpenFolder(sRoot);
+            Press(Keys.Right, Keys.Right, Keys.Enter);
+
+            Bitmap bitmap = Paint(bootView);
+
+            Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(80, 80).ToArgb());
+            Assert.Equal(Color.Black.ToArgb(), bitmap.GetPixel(600, 400).ToArgb());
         }
     }
 }
