@@ -245,9 +245,10 @@ namespace oneganizer.Tests
 
             NewBootFont font = bootView.RootEntry.Entries[2].Font;
             Assert.Same(font, bootView.RootEntry.Font);
+            byte[] aRows = GlyphRows(font['A']);
             for (int j = 0; j < 8; j++)
             {
-                Assert.Equal(GlyphRow('A', j), GlyphRows(font['A'])[j]);
+                Assert.Equal(GlyphRow('A', j), aRows[j]);
             }
 
             using (FileStream fs = File.OpenRead(MakeFontImage(Path.Combine(sRoot, "small.png"), 128)))
