@@ -549,7 +549,9 @@ namespace oneganizer
                     e.Handled = true;
                     break;
                 case Keys.Enter:
-                    if (viewEntry.Entries[selectedEntryIndex].Type == BootViewEntry.BootViewEntryType.Collection)
+                    // An empty collection, such as an opened folder without sub-folders, has no
+                    // entry to open or edit.
+                    if (selectedEntryIndex < viewEntry.Entries.Count && viewEntry.Entries[selectedEntryIndex].Type == BootViewEntry.BootViewEntryType.Collection)
                     {
                         viewEntry = viewEntry.Entries[selectedEntryIndex];
                         // Entering a folder or going back up always resets the selection to its
@@ -569,7 +571,10 @@ namespace oneganizer
                     e.Handled = true;
                     break;
                 case Keys.F2:
-                    EnterEditMode();
+                    if (selectedEntryIndex < viewEntry.Entries.Count)
+                    {
+                        EnterEditMode();
+                    }
                     e.Handled = true;
                     break;
             }
@@ -602,13 +607,18 @@ namespace oneganizer
                     MoveMarker((nY / 160) * 4 + (nX / 160));
                 }
             }
-            base.OnMouseClick(e);
+            base.OnMouseDown(e);
         }
 
         public void EnterEditMode()
         {
             // Keeps a separate copy of the lines so Escape can restore them; the Text array itself
-            // is modified in place during editing.
+            // is modified in place during editing. A tile without select.txt has no text yet and
+            // is edited from the nine blank lines that the setter makes of null.
+            if (SelectedEntry.Text == null)
+            {
+                SelectedEntry.Text = null;
+            }
             oldText = new string[9];
             for (int i = 0; i < 9; i++)
             {

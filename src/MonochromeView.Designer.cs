@@ -17,6 +17,10 @@ namespace oneganizer
             {
                 components.Dispose();
             }
+            if (disposing && displayImage != null)
+            {
+                displayImage.Dispose();
+            }
             base.Dispose(disposing);
         }
 

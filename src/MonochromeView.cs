@@ -60,11 +60,16 @@ namespace oneganizer
         private void RecalculateImage()
         {
             // Rounds up so the last, partial row is still shown; 10 bytes at width 4 with offset 1
-            // give 11 padded bytes, so 3 rows.
-            int nHeight = (aData.Length + nOffset + nByteWidth - 1) / nByteWidth;
+            // give 11 padded bytes, so 3 rows. An empty file still gets one empty row, since a
+            // bitmap cannot have a height of 0.
+            int nHeight = Math.Max(1, (aData.Length + nOffset + nByteWidth - 1) / nByteWidth);
             int nWidth = nByteWidth * 8;
 
-            // Convert to 1bpp image.
+            // Convert to 1bpp image, releasing the one it replaces.
+            if (displayImage != null)
+            {
+                displayImage.Dispose();
+            }
             displayImage = new Bitmap(nWidth, nHeight, PixelFormat.Format1bppIndexed);
             BitmapData dispData = displayImage.LockBits(new Rectangle(0, 0, nWidth, nHeight), ImageLockMode.WriteOnly, PixelFormat.Format1bppIndexed);
 

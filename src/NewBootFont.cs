@@ -84,11 +84,13 @@ namespace oneganizer
                     }
 
                     bitmap.UnlockBits(bmpData);
+                    bitmap.Dispose();
 
                     ConvertFont(bdata);
                 }
                 else
                 {
+                    bitmap.Dispose();
                     throw new Exception("Unknown format");
                 }
             }
@@ -251,6 +253,7 @@ namespace oneganizer
             
             // The image format comes from GDI+'s default for Bitmap.Save with only a path.
             bitmap.Save(sPath);
+            bitmap.Dispose();
         }
     }
 }

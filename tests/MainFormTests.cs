@@ -213,6 +213,11 @@ namespace oneganizer.Tests
             Press(Keys.Escape);
             Assert.Same(bootView.RootEntry, bootView.ViewEntry);
             Assert.Same(bootView.RootEntry.Entries[0], bootView.SelectedEntry);
+
+            // A folder without sub-folders opens as an empty menu.
+            form.OpenFolder(Path.Combine(sRoot, "b"));
+            Press(Keys.Enter, Keys.F2, Keys.Escape);
+            Assert.Same(bootView.RootEntry, bootView.ViewEntry);
         }
 
         [Fact]
@@ -235,6 +240,12 @@ namespace oneganizer.Tests
             Type("z");
             Press(Keys.Enter);
             Assert.Equal("ylpha\r\nsecond\r\nz\r\n", File.ReadAllText(sSelect));
+
+            // A tile without select.txt gets one.
+            Press(Keys.Right, Keys.F2);
+            Type("b");
+            Press(Keys.Enter);
+            Assert.Equal("b\r\n", File.ReadAllText(Path.Combine(sRoot, "b", "select.txt")));
         }
 
         [Fact]
@@ -312,6 +323,10 @@ namespace oneganizer.Tests
             image.UnlockBits(data);
 
             Assert.Equal(Color.Black.ToArgb(), Paint(view).GetPixel(100, 100).ToArgb());
+
+            File.WriteAllBytes(sFile, new byte[0]);
+            form.ViewBinaryFile(sFile);
+            Assert.Equal(Color.Black.ToArgb(), Paint(view).GetPixel(0, 0).ToArgb());
         }
 
         [Fact]
