@@ -275,7 +275,7 @@ namespace oneganizer
         public BootViewEntry RootEntry
         {
             get { return rootEntry; }
-            set { rootEntry = value; viewEntry = rootEntry; selectedEntryIndex = 0; Invalidate(); }
+            set { EnterSelectMode(); rootEntry = value; viewEntry = rootEntry; selectedEntryIndex = 0; Invalidate(); }
         }
 
         public BootViewEntry ViewEntry

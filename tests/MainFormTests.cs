@@ -214,7 +214,8 @@ namespace oneganizer.Tests
             Assert.Same(bootView.RootEntry, bootView.ViewEntry);
             Assert.Same(bootView.RootEntry.Entries[0], bootView.SelectedEntry);
 
-            // A folder without sub-folders opens as an empty menu.
+            // A folder without sub-folders opens as an empty menu, also during an edit.
+            Press(Keys.F2);
             form.OpenFolder(Path.Combine(sRoot, "b"));
             Press(Keys.Enter, Keys.F2, Keys.Escape);
             Assert.Same(bootView.RootEntry, bootView.ViewEntry);
