@@ -230,7 +230,7 @@ namespace oneganizer
             for (int i = 0; i < TOTAL_CHARS; i++)
             {
                 int nOffsetX = i % 32;
-                int nOffsetY = (i / 32) * 8;
+                int nOffsetY = (i / 32) * CHAR_HEIGHT;
 
                 IntPtr output = new IntPtr(data.Scan0.ToInt64() + (nOffsetY * data.Stride) + nOffsetX);
                 
