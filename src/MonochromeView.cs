@@ -39,7 +39,7 @@ namespace oneganizer
             // The hex label is the byte offset of the top visible row in the data; for example a
             // width of 4 with 10 rows scrolled and an offset of 1 shows 27 in hex.
             string sOffset = string.Format("{0:X}", nLineOffset * nByteWidth - nOffset);
-            SizeF size = g.MeasureString(sOffset, base.Font);
+            SizeF size = g.MeasureString(sOffset, Font);
             g.DrawString(sOffset, Font, Brushes.White, new PointF(Width - size.Width, Height - size.Height));
         }
 
