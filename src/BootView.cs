@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.Drawing;
 using System.IO;
 using System.Text;
@@ -261,7 +260,7 @@ namespace oneganizer
                     g.DrawImage(viewEntry.MarkerImage.Image, new Point(GetEntryIndexXPos(selectedEntryIndex), GetEntryIndexYPos(selectedEntryIndex)));
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
         }
@@ -414,7 +413,7 @@ namespace oneganizer
                 sw.Write(sText);
                 sw.Close();
             }
-            catch (IOException ex)
+            catch (IOException)
             {
                 MessageBox.Show("Unable to write select.txt");
             }

@@ -214,7 +214,7 @@ namespace oneganizer
                 }
                 fs.Close();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 MessageBox.Show("Unable to write to boot.bin", "Error");
             }
